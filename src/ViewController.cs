@@ -55,6 +55,19 @@ namespace TiffSplitter
             // always reset flag
             downFlag = false;
 
+            try
+            {
+                // create new root node
+                nodeTree = new Node("Desktop", "DesktopRoot", "", 0, 0);
+            }
+            catch (System.Exception ex)
+            {
+                string error = string.Format("{0} exception caught", ex);
+                Log.WriteErrorLog(" " + error + " in VC.VDL03");
+            }
+            nodeTree.Parent = null;
+            nodeTree.State = 2;
+
             // config file and data source for tree
             try
             {
@@ -109,19 +122,6 @@ namespace TiffSplitter
                 string error = string.Format("{0} exception caught", ex);
                 Log.WriteErrorLog(" " + error + " in VC.VDL02");
             }
-
-            try
-            {
-                // create new root node
-                nodeTree = new Node("Desktop", "DesktopRoot", "", 0, 0);
-            }
-            catch (System.Exception ex)
-            {
-                string error = string.Format("{0} exception caught", ex);
-                Log.WriteErrorLog(" " + error + " in VC.VDL03");
-            }
-            nodeTree.Parent = null;
-            nodeTree.State = 2;
 
             curSelectedRow = 0;
             curSelectedRowName = "";
@@ -1089,10 +1089,11 @@ namespace TiffSplitter
                 long fiSize = TabFileInfo1.Length / 1024;
                 int cnt = 0;
                 string sCnt = "1";
-                // Two characters are taken from position 5 of the OS version string. For example,
-                // "Unix 17.7.0" gives 17. Values below 18 count and split pages through the
-                // external identify and convert tools; other values use Magick.NET in-process.
-                int refint = int.Parse(System.Environment.OSVersion.ToString().Substring(5, 2));
+                // On macOS two characters are taken from position 5 of the OS version string. For
+                // example, "Unix 17.7.0" gives 17. Values below 18 count and split pages through the
+                // external identify and convert tools; other values, and every other host, whose
+                // version string is not a Darwin version, use Magick.NET in-process.
+                int refint = System.OperatingSystem.IsMacOS() ? int.Parse(System.Environment.OSVersion.ToString().Substring(5, 2)) : 18;
                 string tmpPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                 tmpPath = tmpPath + "/TalsaTix/" + Constants.PRODUCTNAMEDIR;
                 if (refint < 18)
@@ -1250,7 +1251,7 @@ namespace TiffSplitter
                     long fiSize = TabFileInfo1.Length / 1024;
                     int cnt = 0;
                     string sCnt = "1";
-                    int refint = int.Parse(System.Environment.OSVersion.ToString().Substring(5, 2));
+                    int refint = System.OperatingSystem.IsMacOS() ? int.Parse(System.Environment.OSVersion.ToString().Substring(5, 2)) : 18;
                     if (refint < 18)
                     {
                         System.Diagnostics.ProcessStartInfo procStartInfoOut = new System.Diagnostics.ProcessStartInfo();
@@ -1872,6 +1873,7 @@ namespace TiffSplitter
         private void bkThreadSavingTiffReport(object sender, System.ComponentModel.DoWorkEventArgs eArgs)
         {
             Boolean bvalFlag = true;
+            Constants.bScanThread = true;
             try
             {
                 Log.WriteLog("\n\n");
@@ -1970,7 +1972,7 @@ namespace TiffSplitter
                 {
                     ResetExtractionCount();
                 });
-                int refint = int.Parse(System.Environment.OSVersion.ToString().Substring(5, 2));
+                int refint = System.OperatingSystem.IsMacOS() ? int.Parse(System.Environment.OSVersion.ToString().Substring(5, 2)) : 18;
                 string tmpPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                 tmpPath = tmpPath + "/TalsaTix/" + Constants.PRODUCTNAMEDIR;
                 // This runs on a BackgroundWorker thread. All UI changes are queued with
@@ -2535,14 +2537,14 @@ namespace TiffSplitter
                                                                     // The offsets center the mark on the page. For
                                                                     // example, on a 1000x800 page with a 200x100 mark,
                                                                     // the mark sits at (400, 350).
-                                                                    magickImage1.Composite(magickImage2, ((magickImage1.Width / 2) - (magickImage2.Width / 2)), ((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
+                                                                    magickImage1.Composite(magickImage2, (int)((magickImage1.Width / 2) - (magickImage2.Width / 2)), (int)((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
                                                                     magickImage2.Evaluate(ImageMagick.Channels.Alpha, ImageMagick.EvaluateOperator.Divide, 4);
                                                                 }
                                                                 // The marked page is written under a _W name first.
                                                                 // The unmarked file is only replaced once the _W
                                                                 // file exists, so a failed write leaves the plain
                                                                 // page in place.
-                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt);
+                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt, format);
                                                                 if (System.IO.File.Exists(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt) == true)
                                                                 {
                                                                     System.IO.File.Delete(newRoot + "/" + savingPath + "_" + z.ToString() + ".png");
@@ -2569,10 +2571,10 @@ namespace TiffSplitter
                                                                 }
                                                                 using (ImageMagick.MagickImage magickImage2 = new ImageMagick.MagickImage(strMacImage))
                                                                 {
-                                                                    magickImage1.Composite(magickImage2, ((magickImage1.Width / 2) - (magickImage2.Width / 2)), ((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
+                                                                    magickImage1.Composite(magickImage2, (int)((magickImage1.Width / 2) - (magickImage2.Width / 2)), (int)((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
                                                                     magickImage2.Evaluate(ImageMagick.Channels.Alpha, ImageMagick.EvaluateOperator.Divide, 4);
                                                                 }
-                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt);
+                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt, format);
                                                                 if (System.IO.File.Exists(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt) == true)
                                                                 {
                                                                     System.IO.File.Delete(newRoot + "/" + savingPath + "_" + z.ToString() + "." + strImageExt);
@@ -2653,10 +2655,10 @@ namespace TiffSplitter
                                                                     }
                                                                     using (ImageMagick.MagickImage magickImage2 = new ImageMagick.MagickImage(strMacImage))
                                                                     {
-                                                                        magickImage1.Composite(magickImage2, ((magickImage1.Width / 2) - (magickImage2.Width / 2)), ((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
+                                                                        magickImage1.Composite(magickImage2, (int)((magickImage1.Width / 2) - (magickImage2.Width / 2)), (int)((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
                                                                         magickImage2.Evaluate(ImageMagick.Channels.Alpha, ImageMagick.EvaluateOperator.Divide, 4);
                                                                     }
-                                                                    magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt);
+                                                                    magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt, format);
                                                                     if (System.IO.File.Exists(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt) == true)
                                                                     {
                                                                         System.IO.File.Delete(newRoot + "/" + savingPath + "_" + z.ToString() + ".png");
@@ -2683,10 +2685,10 @@ namespace TiffSplitter
                                                                     }
                                                                     using (ImageMagick.MagickImage magickImage2 = new ImageMagick.MagickImage(strMacImage))
                                                                     {
-                                                                        magickImage1.Composite(magickImage2, ((magickImage1.Width / 2) - (magickImage2.Width / 2)), ((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
+                                                                        magickImage1.Composite(magickImage2, (int)((magickImage1.Width / 2) - (magickImage2.Width / 2)), (int)((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
                                                                         magickImage2.Evaluate(ImageMagick.Channels.Alpha, ImageMagick.EvaluateOperator.Divide, 4);
                                                                     }
-                                                                    magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt);
+                                                                    magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt, format);
                                                                     if (System.IO.File.Exists(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt) == true)
                                                                     {
                                                                         System.IO.File.Delete(newRoot + "/" + savingPath + "_" + z.ToString() + "." + strImageExt);
@@ -2740,10 +2742,10 @@ namespace TiffSplitter
                                                                 }
                                                                 using (ImageMagick.MagickImage magickImage2 = new ImageMagick.MagickImage(strMacImage))
                                                                 {
-                                                                    magickImage1.Composite(magickImage2, ((magickImage1.Width / 2) - (magickImage2.Width / 2)), ((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
+                                                                    magickImage1.Composite(magickImage2, (int)((magickImage1.Width / 2) - (magickImage2.Width / 2)), (int)((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
                                                                     magickImage2.Evaluate(ImageMagick.Channels.Alpha, ImageMagick.EvaluateOperator.Divide, 4);
                                                                 }
-                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt);
+                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt, format);
                                                                 if (System.IO.File.Exists(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt) == true)
                                                                 {
                                                                     System.IO.File.Delete(newRoot + "/" + savingPath + "_" + z.ToString() + ".png");
@@ -2770,10 +2772,10 @@ namespace TiffSplitter
                                                                 }
                                                                 using (ImageMagick.MagickImage magickImage2 = new ImageMagick.MagickImage(strMacImage))
                                                                 {
-                                                                    magickImage1.Composite(magickImage2, ((magickImage1.Width / 2) - (magickImage2.Width / 2)), ((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
+                                                                    magickImage1.Composite(magickImage2, (int)((magickImage1.Width / 2) - (magickImage2.Width / 2)), (int)((magickImage1.Height / 2) - (magickImage2.Height / 2)), ImageMagick.CompositeOperator.Over);
                                                                     magickImage2.Evaluate(ImageMagick.Channels.Alpha, ImageMagick.EvaluateOperator.Divide, 4);
                                                                 }
-                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt);
+                                                                magickImage1.Write(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt, format);
                                                                 if (System.IO.File.Exists(newRoot + "/" + savingPath + "_W" + z.ToString() + "." + strImageExt) == true)
                                                                 {
                                                                     System.IO.File.Delete(newRoot + "/" + savingPath + "_" + z.ToString() + "." + strImageExt);
@@ -2819,7 +2821,7 @@ namespace TiffSplitter
                                                             {
                                                                 string outputPath = newRoot;
                                                                 outputPath = newRoot + "/" + savingPath + "_" + z.ToString() + "." + strImageExt;
-                                                                outputImageCollection.Write(outputPath);
+                                                                outputImageCollection.Write(outputPath, format);
                                                                 {
                                                                     string outputPath1 = newRoot;
                                                                     outputPath1 = newRoot + "/" + savingPath + "_" + z.ToString() + ".mac";
@@ -2880,7 +2882,7 @@ namespace TiffSplitter
                                                 {
                                                     string outputPath1 = newRoot;
                                                     outputPath1 = newRoot + "/" + savingPath + "." + strImageExt;
-                                                    outputImageCollection1.Write(outputPath1);
+                                                    outputImageCollection1.Write(outputPath1, format);
                                                 }
                                             }
                                         }
@@ -2969,6 +2971,7 @@ namespace TiffSplitter
                 {
                     UpdateExportStatus();
                 });
+                Constants.bScanThread = false;
                 this.BeginInvokeOnMainThread(() =>
                 {
                     OnExportComplete();
@@ -2986,6 +2989,7 @@ namespace TiffSplitter
                 {
                     ResetFooterStatus();
                 });
+                Constants.bScanThread = false;
                 this.BeginInvokeOnMainThread(() =>
                 {
                     OnExportCompleteInCaseOfError();
@@ -3085,7 +3089,7 @@ namespace TiffSplitter
                     savingLogFilePath = savingLogFilePath + "/TalsaTix/" + Constants.PRODUCTNAMEDIR + "/SavingLog.txt";
                     try
                     {
-                        System.Diagnostics.Process.Start(savingLogFilePath);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(savingLogFilePath) { UseShellExecute = true });
                     }
                     catch (System.Exception ex)
                     {
@@ -3096,7 +3100,7 @@ namespace TiffSplitter
                 try
                 {
                     // open destination   
-                    System.Diagnostics.Process.Start(strDestPath);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(strDestPath) { UseShellExecute = true });
                 }
                 catch (System.Exception ex)
                 {
@@ -3144,7 +3148,7 @@ namespace TiffSplitter
                     savingLogFilePath = savingLogFilePath + "/TalsaTix/" + Constants.PRODUCTNAMEDIR + "/SavingLog.txt";
                     try
                     {
-                        System.Diagnostics.Process.Start(savingLogFilePath);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(savingLogFilePath) { UseShellExecute = true });
                     }
                     catch (System.Exception ex)
                     {
@@ -3155,7 +3159,7 @@ namespace TiffSplitter
                 try
                 {
                     // open destination   
-                    System.Diagnostics.Process.Start(strDestPath);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(strDestPath) { UseShellExecute = true });
                 }
                 catch (System.Exception ex)
                 {
@@ -3341,7 +3345,7 @@ namespace TiffSplitter
                 // open destination
                 string savingLogFilePath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                 savingLogFilePath = savingLogFilePath + "/TalsaTix/" + Constants.PRODUCTNAMEDIR + "/SavingLog.txt";
-                System.Diagnostics.Process.Start(savingLogFilePath);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(savingLogFilePath) { UseShellExecute = true });
             }
             catch (System.Exception ex)
             {
