@@ -338,7 +338,7 @@ namespace AppKit
         static void Check(NSOutlineView outline, int row)
         {
             NSObject item = outline.ItemAtRow(row);
-            if (!(outline.Delegate?.GetView(outline, outline.columns.FirstOrDefault(), item) is NSButton box) || item == null)
+            if (item == null || !(outline.Delegate?.GetView(outline, outline.columns.FirstOrDefault(), item) is NSButton box))
             {
                 Console.WriteLine("  row " + row + " shows no check box");
                 return;
