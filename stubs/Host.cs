@@ -57,14 +57,14 @@ namespace AppKit
             while (true)
             {
                 RunQueued();
-                if ((line = Console.ReadLine()) == null || line.Trim() == "quit")
+                if ((line = Console.ReadLine()?.Trim()) == null || line == "quit")
                 {
                     break;
                 }
-                if (line.Trim().Length > 0)
+                if (line.Length > 0)
                 {
-                    Console.WriteLine("> " + line.Trim());
-                    Catch(() => Command(line.Trim()));
+                    Console.WriteLine("> " + line);
+                    Catch(() => Command(line));
                 }
             }
             Environment.Exit(0);
@@ -233,7 +233,13 @@ namespace AppKit
 
         static T Find<T>(string name) where T : class
         {
-            T found = Find(name) as T;
+            return Usable<T>(Find(name), name);
+        }
+
+        // The control found, if it is a T that a person can use: shown and enabled.
+        static T Usable<T>(object control, string name) where T : class
+        {
+            T found = control as T;
             if (found == null)
             {
                 throw new InvalidOperationException("no " + typeof(T).Name + " named \"" + name + "\" in the open windows");
@@ -262,7 +268,7 @@ namespace AppKit
             }
             else if (found is NSButton && !(found is NSPopUpButton))
             {
-                Press(Find<NSButton>(name));
+                Press(Usable<NSButton>(found, name));
             }
             else
             {
