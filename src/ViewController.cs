@@ -2802,7 +2802,7 @@ namespace TiffSplitter
                                                     try
                                                     {
                                                         // mix all images
-                                                        var tFiles = System.IO.Directory.EnumerateFiles(newRoot, "*." + strImageExt);
+                                                        var tFiles = System.Linq.Enumerable.OrderBy(System.IO.Directory.EnumerateFiles(newRoot, "*." + strImageExt), pageFile => int.Parse(System.IO.Path.GetFileNameWithoutExtension(pageFile).Substring(savingPath.Length + 1)));
                                                         using (ImageMagick.MagickImageCollection outputImageCollection = new ImageMagick.MagickImageCollection())
                                                         {
                                                             foreach (string tFile in tFiles)
@@ -2868,7 +2868,7 @@ namespace TiffSplitter
                                         // into <base name>.tiff, and the single pages are deleted.
                                         if ((Constants.strExtType == "TIFF") && (Constants.iOutputSelectionType == 2))
                                         {
-                                            var tFiles1 = System.IO.Directory.EnumerateFiles(newRoot, "*.tiff");
+                                            var tFiles1 = System.Linq.Enumerable.OrderBy(System.IO.Directory.EnumerateFiles(newRoot, "*.tiff"), pageFile => int.Parse(System.IO.Path.GetFileNameWithoutExtension(pageFile).Substring(savingPath.Length + 1)));
 
                                             using (ImageMagick.MagickImageCollection outputImageCollection1 = new ImageMagick.MagickImageCollection())
                                             {

@@ -95,7 +95,8 @@ namespace TiffSplitter.Tests
             {
                 for (int i = 0; i < pages; i++)
                 {
-                    var page = new MagickImage(MagickColors.White, width, height);
+                    // Page n (from 1) is white but for its blue, 256 - n, so that each page can be told apart.
+                    var page = new MagickImage(new MagickColor(255, 255, (byte)(255 - i)), width, height);
                     page.Settings.Compression = CompressionMethod.Zip;
                     images.Add(page);
                 }
@@ -112,11 +113,12 @@ namespace TiffSplitter.Tests
                 .Select(f => Path.GetRelativePath(Desktop, f)).OrderBy(f => f).ToArray();
         }
 
-        public static int PageCount(string path)
+        /// <summary>The page number of each page of a file split from a TIFF that MakeTiff made.</summary>
+        public static int[] PageNumbers(string path)
         {
             using (var images = new MagickImageCollection(path))
             {
-                return images.Count;
+                return images.Select(image => 256 - image.GetPixels().GetPixel(0, 0).ToColor().B).ToArray();
             }
         }
 

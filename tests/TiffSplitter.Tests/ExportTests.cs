@@ -58,15 +58,15 @@ namespace TiffSplitter.Tests
         {
             using (var app = new App())
             {
-                string x = app.MakeTiff("x.tiff", 8);
+                string x = app.MakeTiff("x.tiff", 12);
                 app.Run("click Add Files", x, "check TreeOutlineView 1", "click Split", "click PageSelectionRadio3",
-                    "type textField 3", "click OK", "wait", "Cancel", "OK");
+                    "type textField 5", "click OK", "wait", "Cancel", "OK");
 
-                Assert.Equal(new[] { "x_3.tiff", "x_6.tiff", "x_7.tiff", "x_8.tiff" }, Pages(app, "x"));
-                string folder = Path.GetDirectoryName(Path.Combine(app.Desktop, app.Exported().First(f => f.EndsWith("x_3.tiff"))));
-                Assert.Equal(3, App.PageCount(Path.Combine(folder, "x_3.tiff")));
-                Assert.Equal(3, App.PageCount(Path.Combine(folder, "x_6.tiff")));
-                Assert.Equal(1, App.PageCount(Path.Combine(folder, "x_8.tiff")));
+                Assert.Equal(new[] { "x_10.tiff", "x_11.tiff", "x_12.tiff", "x_5.tiff" }, Pages(app, "x"));
+                string folder = Path.GetDirectoryName(Path.Combine(app.Desktop, app.Exported().First(f => f.EndsWith("x_5.tiff"))));
+                Assert.Equal(new[] { 1, 2, 3, 4, 5 }, App.PageNumbers(Path.Combine(folder, "x_5.tiff")));
+                Assert.Equal(new[] { 6, 7, 8, 9, 10 }, App.PageNumbers(Path.Combine(folder, "x_10.tiff")));
+                Assert.Equal(new[] { 12 }, App.PageNumbers(Path.Combine(folder, "x_12.tiff")));
             }
         }
 
@@ -77,10 +77,10 @@ namespace TiffSplitter.Tests
             {
                 string x = app.MakeTiff("x.tiff", 12);
                 app.Run("click Add Files", x, "check TreeOutlineView 1", "click Split", "click PageSelectionRadio2",
-                    "type PageRange 2-4, 7", "click Merged", "click OK", "wait", "Cancel", "OK");
+                    "type PageRange 2-3, 9-10", "click Merged", "click OK", "wait", "Cancel", "OK");
 
                 Assert.Equal(new[] { "x.tiff" }, Pages(app, "x"));
-                Assert.Equal(4, App.PageCount(Path.Combine(app.Desktop, app.Exported().Single())));
+                Assert.Equal(new[] { 2, 3, 9, 10 }, App.PageNumbers(Path.Combine(app.Desktop, app.Exported().Single())));
             }
         }
 
