@@ -49,11 +49,9 @@ namespace TiffSplitter
     /// </summary>
     public class TreeDelegate : NSOutlineViewDelegate
     {
-        TreeDataSource dataSource;
-
+        // Each row's node comes as the item, so the data source that ViewController hands in is not kept.
         public TreeDelegate(TreeDataSource dataSource)
         {
-            this.dataSource = dataSource;
         }
 
         public override NSView GetView(NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item)
