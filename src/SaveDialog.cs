@@ -78,11 +78,14 @@ namespace TiffSplitter
                 try
                 {
                     // The chunk-size field is created in code at a fixed frame rather than taken
-                    // from the nib. InitCtrStatus reads and writes it, so it must exist before
-                    // InitDlg runs.
-                    textField = new NSTextField(new CoreGraphics.CGRect(197.0f, 202.0f, 55.0f, 21.0f));
-                    textField.Formatter = new NoOnlyText();
-                    View.AddSubview(textField);
+                    // from the nib, once for the view. InitCtrStatus reads and writes it, so it
+                    // must exist before InitDlg runs.
+                    if (textField == null)
+                    {
+                        textField = new NSTextField(new CoreGraphics.CGRect(197.0f, 202.0f, 55.0f, 21.0f));
+                        textField.Formatter = new NoOnlyText();
+                        View.AddSubview(textField);
+                    }
                 }
                 catch (Exception e)
                 {
