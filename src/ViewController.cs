@@ -21,6 +21,7 @@ namespace TiffSplitter
         int removeFlag;
         int curSelectedRow;
         string curSelectedRowName;
+        System.ComponentModel.BackgroundWorker bkTableThreadObj;
         int deleteFlag;
         public System.Collections.Generic.List<string> inputListFin = new System.Collections.Generic.List<string>();
         public System.Collections.Generic.List<string> inputListFinRoot = new System.Collections.Generic.List<string>();
@@ -555,8 +556,8 @@ namespace TiffSplitter
                 {
                     String srcDir = nSUrl.Path;
                     String dstDir = srcDir;
-                    // A folder already added is rejected with an alert only when it was the single
-                    // selection.
+                    // A folder already added is skipped. The alert only appears when it was the
+                    // single selection.
                     if (FindFileInInputList(srcDir) == true)
                     {
                         if (nSArrays.Length == 1)
@@ -576,6 +577,8 @@ namespace TiffSplitter
                             });
                             return;
                         }
+                        AddFolderFlag = 0;
+                        continue;
                     }
 
 
@@ -615,7 +618,12 @@ namespace TiffSplitter
                     {
                         objRoot.Parent = nodeTree;
                         objRoot.State = 2;
-                        nodeTree.NodeList.Add(objRoot);
+                        // The node lists change on the main thread only, where the outline view
+                        // reads them.
+                        this.InvokeOnMainThread(() =>
+                        {
+                            nodeTree.NodeList.Add(objRoot);
+                        });
                     }
 
                     // The enumeration is recursive and lazy, so subfolders are read as the loop
@@ -639,12 +647,12 @@ namespace TiffSplitter
                                 continue;
                             }
 
-                            Node nodeNew = nodeTree;
+                            Node nodeNew = objRoot;
                             int foundLevel = 0;
                             // FindNode reports how many leading folders of the file's relative
-                            // path already exist as nodes, and returns the deepest one. For
-                            // example, root "/u/in" and file "/u/in/a/b/x.tiff" have folders a and
-                            // b.
+                            // path already exist as nodes under this folder's root, and returns
+                            // the deepest one. For example, root "/u/in" and file
+                            // "/u/in/a/b/x.tiff" have folders a and b.
                             int nodeFoundFlag = FindNode(ref nodeNew, srcDir, file, ref foundLevel);
 
 
@@ -661,7 +669,7 @@ namespace TiffSplitter
                             {
                                 prevSubDirNode = nodeNew;
                                 string subDirFP = "";
-                                if (foundLevel == 1)
+                                if (foundLevel >= 1)
                                 {
                                     subDirFP = nodeNew.FullName;
                                 }
@@ -691,7 +699,10 @@ namespace TiffSplitter
                                     }
                                     currentSubDirNode.State = 2;
                                     currentSubDirNode.Parent = prevSubDirNode;
-                                    prevSubDirNode.NodeList.Add(currentSubDirNode);
+                                    this.InvokeOnMainThread(() =>
+                                    {
+                                        prevSubDirNode.NodeList.Add(currentSubDirNode);
+                                    });
                                     prevSubDirNode = currentSubDirNode;
                                 }
                             }
@@ -727,7 +738,10 @@ namespace TiffSplitter
 
                                     currentSubDirNode.State = 2;
                                     currentSubDirNode.Parent = prevSubDirNode;
-                                    prevSubDirNode.NodeList.Add(currentSubDirNode);
+                                    this.InvokeOnMainThread(() =>
+                                    {
+                                        prevSubDirNode.NodeList.Add(currentSubDirNode);
+                                    });
                                     prevSubDirNode = currentSubDirNode;
                                     iCnt++;
                                 }
@@ -778,7 +792,10 @@ namespace TiffSplitter
                             {
                                 obj.State = 2;
                                 obj.Parent = currentSubDirNode;
-                                currentSubDirNode.NodeList.Add(obj);
+                                this.InvokeOnMainThread(() =>
+                                {
+                                    currentSubDirNode.NodeList.Add(obj);
+                                });
                             }
                             this.BeginInvokeOnMainThread(() =>
                             {
@@ -1103,10 +1120,9 @@ namespace TiffSplitter
                     procStartInfoOut.UseShellExecute = false;
                     procStartInfoOut.FileName = "/usr/local/Cellar/imagemagick/7.0.9-2/bin/identify";
                     procStartInfoOut.WindowStyle = System.Diagnostics.ProcessWindowStyle.Minimized;
-                    // The source is copied to one fixed tmp.tiff in the work folder and deleted
-                    // afterwards. Every identify and convert run shares this path, so only one
-                    // such run can use it at a time.
-                    string tmpPath1 = tmpPath + "/tmp.tiff";
+                    // The source is copied to a tmp file of this worker's own in the work folder
+                    // and deleted afterwards, so two clicks' workers do not share one copy.
+                    string tmpPath1 = tmpPath + "/tmp" + System.Environment.CurrentManagedThreadId + ".tiff";
                     if (System.IO.File.Exists(path) == true)
                     {
                         if (System.IO.File.Exists(tmpPath1) == true)
@@ -1166,9 +1182,17 @@ namespace TiffSplitter
                         sCnt = cnt.ToString();
                     }
                 }
-                // A file click shows exactly one row, so the table is cleared first.
-                tableDataSourceObj.TableList.Clear();
-                tableDataSourceObj.TableList.Add(new Table("1", TabFileInfo1.Name, sCnt, TabFileInfo1.Length.ToString(), TabFileInfo1.CreationTime.ToString(), TabFileInfo1.LastAccessTime.ToString(), TabFileInfo1.LastWriteTime.ToString(), TabFileInfo1.FullName));
+                // A file click shows exactly one row, so the table is cleared first. The list
+                // changes on the main thread, where the table reads it, and only for the latest
+                // click's worker.
+                this.InvokeOnMainThread(() =>
+                {
+                    if (sender == bkTableThreadObj)
+                    {
+                        tableDataSourceObj.TableList.Clear();
+                        tableDataSourceObj.TableList.Add(new Table("1", TabFileInfo1.Name, sCnt, TabFileInfo1.Length.ToString(), TabFileInfo1.CreationTime.ToString(), TabFileInfo1.LastAccessTime.ToString(), TabFileInfo1.LastWriteTime.ToString(), TabFileInfo1.FullName));
+                    }
+                });
                 this.BeginInvokeOnMainThread(() =>
                 {
                     ShowFooterStatus();
@@ -1238,7 +1262,15 @@ namespace TiffSplitter
                 var files = System.IO.Directory.EnumerateFiles(path, "*.tiff");
                 string tmpPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                 tmpPath = tmpPath + "/TalsaTix/" + Constants.PRODUCTNAMEDIR;
-                tableDataSourceObj.TableList.Clear();
+                // The list changes on the main thread, where the table reads it, and only for the
+                // latest click's worker.
+                this.InvokeOnMainThread(() =>
+                {
+                    if (sender == bkTableThreadObj)
+                    {
+                        tableDataSourceObj.TableList.Clear();
+                    }
+                });
                 int iCount = 1;
                 iDisplayCount = 0;
                 this.BeginInvokeOnMainThread(() =>
@@ -1259,7 +1291,7 @@ namespace TiffSplitter
                         procStartInfoOut.UseShellExecute = false;
                         procStartInfoOut.FileName = "/usr/local/Cellar/imagemagick/7.0.9-2/bin/identify";
                         procStartInfoOut.WindowStyle = System.Diagnostics.ProcessWindowStyle.Minimized;
-                        string tmpPath1 = tmpPath + "/tmp.tiff";
+                        string tmpPath1 = tmpPath + "/tmp" + System.Environment.CurrentManagedThreadId + ".tiff";
                         if (System.IO.File.Exists(file) == true)
                         {
                             if (System.IO.File.Exists(tmpPath1) == true)
@@ -1320,7 +1352,13 @@ namespace TiffSplitter
                     {
                         UpdateFileLoadingText();
                     });
-                    tableDataSourceObj.TableList.Add(new Table(iCount.ToString(), TabFileInfo1.Name, sCnt, TabFileInfo1.Length.ToString(), TabFileInfo1.CreationTime.ToString(), TabFileInfo1.LastAccessTime.ToString(), TabFileInfo1.LastWriteTime.ToString(), TabFileInfo1.FullName));
+                    this.InvokeOnMainThread(() =>
+                    {
+                        if (sender == bkTableThreadObj)
+                        {
+                            tableDataSourceObj.TableList.Add(new Table(iCount.ToString(), TabFileInfo1.Name, sCnt, TabFileInfo1.Length.ToString(), TabFileInfo1.CreationTime.ToString(), TabFileInfo1.LastAccessTime.ToString(), TabFileInfo1.LastWriteTime.ToString(), TabFileInfo1.FullName));
+                        }
+                    });
                     this.BeginInvokeOnMainThread(() =>
                     {
                         RefreshTable();
@@ -1606,7 +1644,7 @@ namespace TiffSplitter
                     // turns on the watermark.
                     return "1";
                 }
-                System.IO.StreamReader file = new System.IO.StreamReader(new System.IO.FileStream(configFile, System.IO.FileMode.Open,System.IO.FileAccess.Read));
+                using System.IO.StreamReader file = new System.IO.StreamReader(new System.IO.FileStream(configFile, System.IO.FileMode.Open,System.IO.FileAccess.Read));
                 String line;
                 while ((line = file.ReadLine()) != null)
                 {
@@ -1889,13 +1927,8 @@ namespace TiffSplitter
             }
             try
             {
-                DateTime dt = DateTime.Now;
-                // The folder name is entry 15 of the current culture's date-time formats. It is
-                // computed here into a local, separately from the one FromSaveDlg stores in the
-                // field.
-                string destFolder = dt.GetDateTimeFormats()[15];
-
-                string strDestPath = Constants.savingDestPath + "/" + destFolder;
+                // The pages go to the date-time folder that FromSaveDlg made and stored in the
+                // field, the one the completion step opens.
                 System.IO.Directory.CreateDirectory(Constants.savingDestPath);
 
                 Log.WriteLog("Saving Type : Tiff Page Split");
@@ -2169,9 +2202,9 @@ namespace TiffSplitter
                                 // count so the row shows all pages split.
                                 if ((Constants.iPageSelectionType == 1) && (iTotCount > iTotSplitCount))
                                 {
-                                    iTotSplitCountG = iTotSplitCountG + (iTotCount - iTotSplitCountG);
+                                    iTotSplitCountG = iTotSplitCountG + (iTotCount - iTotSplitCount);
+                                    iFileCount = iFileCount + (iTotCount - iTotSplitCount);
                                     iTotSplitCount = iTotCount;
-                                    iFileCount = iFileCount + (iTotCount - iTotSplitCountG);
                                     TotExportedCountList[i] = iTotSplitCount;
                                     this.BeginInvokeOnMainThread(() =>
                                     {
@@ -2506,11 +2539,11 @@ namespace TiffSplitter
                                         {
                                             try
                                             {
-                                                if (Constants.strExtType == "PDF")
+                                                if ((Constants.strExtType == "PDF") && (strProductType == "1"))
                                                 {
-                                                    // For PDF the page is first written as PNG. Only the
-                                                    // watermark path below turns that PNG into the .pdf
-                                                    // page, through the _W file.
+                                                    // For a trial PDF the page is first written as PNG.
+                                                    // The watermark path below turns that PNG into the
+                                                    // .pdf page, through the _W file.
                                                     magickImage.Write(newRoot + "/" + savingPath + "_" + z.ToString() + ".png", ImageMagick.MagickFormat.Png);
                                                 }
                                                 else
@@ -2632,7 +2665,7 @@ namespace TiffSplitter
                                             {
                                                 try
                                                 {
-                                                    if (Constants.strExtType == "PDF")
+                                                    if ((Constants.strExtType == "PDF") && (strProductType == "1"))
                                                     {
                                                         magickImage.Write(newRoot + "/" + savingPath + "_" + z.ToString() + ".png", ImageMagick.MagickFormat.Png);
                                                     }
@@ -2719,7 +2752,7 @@ namespace TiffSplitter
                                         {
                                             try
                                             {
-                                                if (Constants.strExtType == "PDF")
+                                                if ((Constants.strExtType == "PDF") && (strProductType == "1"))
                                                 {
                                                     magickImage.Write(newRoot + "/" + savingPath + "_" + z.ToString() + ".png", ImageMagick.MagickFormat.Png);
                                                 }
@@ -2898,12 +2931,12 @@ namespace TiffSplitter
                                 {
                                     try
                                     {
-                                        // The .mac placeholders from group mode are renamed to
-                                        // .tiff at the end of each file.
+                                        // The .mac placeholders from group mode are renamed back
+                                        // to the output type's extension at the end of each file.
                                         var tFiles1 = System.IO.Directory.EnumerateFiles(newRoot, "*.mac");
                                         foreach (string tFile1 in tFiles1)
                                         {
-                                            string tFile2 = tFile1.Replace(".mac", ".tiff");
+                                            string tFile2 = System.IO.Path.ChangeExtension(tFile1, strImageExt);
                                             System.IO.File.Move(tFile1, tFile2);
                                             System.IO.File.Delete(tFile1);
                                         }
@@ -3393,6 +3426,7 @@ namespace TiffSplitter
                 // details table.
                 if (tempSelectedRow <= 0)
                 {
+                    bkTableThreadObj = null;
                     FooterLabelText.StringValue = "Files: 0";
                     tableDataSourceObj.TableList.Clear();
                     RPaneTable.ReloadData();
@@ -3421,6 +3455,7 @@ namespace TiffSplitter
                 {
                     System.ComponentModel.BackgroundWorker bkThreadObj = new System.ComponentModel.BackgroundWorker();
                     bkThreadObj.DoWork += new System.ComponentModel.DoWorkEventHandler(this.DisplayFileInTable);
+                    bkTableThreadObj = bkThreadObj;
                     bkThreadObj.RunWorkerAsync(Node.FullName);
                 }
                 else if (Node.itemFlag == 1)
@@ -3428,6 +3463,7 @@ namespace TiffSplitter
                     // load folder files
                     System.ComponentModel.BackgroundWorker bkThreadObj = new System.ComponentModel.BackgroundWorker();
                     bkThreadObj.DoWork += new System.ComponentModel.DoWorkEventHandler(this.DisplayFolderFileInTable);
+                    bkTableThreadObj = bkThreadObj;
                     bkThreadObj.RunWorkerAsync(Node.FullName);
                 }
             }

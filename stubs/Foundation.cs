@@ -35,6 +35,7 @@ namespace Foundation
         public NSObject(IntPtr handle) { }
         public virtual void AwakeFromNib() { }
         public void BeginInvokeOnMainThread(Action action) { AppKit.Host.Post(action); }
+        public void InvokeOnMainThread(Action action) { AppKit.Host.Send(action); }
         public void Dispose() { }
     }
 

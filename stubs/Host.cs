@@ -17,6 +17,7 @@ namespace AppKit
         static readonly object gate = new object();
         static readonly Queue<Action> queue = new Queue<Action>();
         static int operations;
+        static Thread mainThread;
         static Storyboard storyboard;
         internal static readonly List<NSWindow> windows = new List<NSWindow>();
 
@@ -33,6 +34,7 @@ namespace AppKit
         internal static void Init()
         {
             Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.Create);
+            mainThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
         }
 
@@ -42,6 +44,21 @@ namespace AppKit
             {
                 queue.Enqueue(action);
                 Monitor.PulseAll(gate);
+            }
+        }
+
+        // Runs the action on the main thread and returns once it has run there.
+        internal static void Send(Action action)
+        {
+            if (Thread.CurrentThread == mainThread)
+            {
+                action();
+                return;
+            }
+            using (var done = new ManualResetEventSlim())
+            {
+                Post(() => { try { action(); } finally { done.Set(); } });
+                done.Wait();
             }
         }
 

@@ -46,6 +46,30 @@ namespace TiffSplitter.Tests
         }
 
         [Fact]
+        public void AddFolderPutsEachFileUnderItsOwnFoldersAndSkipsAFolderAlreadyAddedAmongSeveral()
+        {
+            using (var app = new App())
+            {
+                app.MakeTiff("in/a/b/x.tiff", 1);
+                app.MakeTiff("in/a/b/c/y.tiff", 2);
+                app.MakeTiff("A/s/a.tiff", 1);
+                app.MakeTiff("B/s/b.tiff", 1);
+                string a = Path.Combine(app.Home, "A");
+                string folder = Path.Combine(app.Home, "in");
+                string output = app.Run("click Add Folder", folder, "wait", "click Add Folder", a, "wait",
+                    "click Add Folder", a + ";" + folder, "wait", "click Add Folder", a + ";" + Path.Combine(app.Home, "B"), "wait",
+                    "expand TreeOutlineView 6", "expand TreeOutlineView 4", "expand TreeOutlineView 2", "expand TreeOutlineView 3",
+                    "row TreeOutlineView 5", "wait", "show");
+
+                string shown = App.LastShow(output);
+                string tree = shown.Substring(0, shown.IndexOf("tabs"));
+                Assert.Contains("3:       [x] b\n    4:         [x] x.tiff\n    5:         [x] c (collapsed)\n    6:   [x] A\n"
+                    + "    7:     [x] s\n    8:       [x] a.tiff\n    9:   [x] B\n    10:     [x] s\n    11:       [x] b.tiff\n  ", tree);
+                Assert.Contains(" | y.tiff | 2 | ", shown);
+            }
+        }
+
+        [Fact]
         public void PressingAFoldersCheckBoxSetsEveryNodeUnderIt()
         {
             using (var app = new App())
