@@ -668,15 +668,9 @@ namespace TiffSplitter
                             if (nodeFoundFlag == 1)
                             {
                                 prevSubDirNode = nodeNew;
-                                string subDirFP = "";
-                                if (foundLevel >= 1)
-                                {
-                                    subDirFP = nodeNew.FullName;
-                                }
-                                else
-                                {
-                                    subDirFP = srcDir;
-                                }
+                                // FindNode found at least one level, so the new folders go
+                                // under the deepest found folder's path.
+                                string subDirFP = nodeNew.FullName;
                                 // Only the folder levels FindNode did not find are created,
                                 // starting at foundLevel. The file name itself, the last path
                                 // part, is excluded.
