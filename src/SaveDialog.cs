@@ -622,7 +622,7 @@ namespace TiffSplitter
                 // the next line executes. An observer can set iContinueFlag to 1 to cancel the
                 // start. The flag is reset to 0 first so a value left over from an earlier run
                 // cannot block this one.
-                NSNotificationCenter.DefaultCenter.PostNotificationName(((NSString)"From SaveDlg Prep"), this);
+                NSNotificationCenter.DefaultCenter.PostNotificationName("From SaveDlg Prep", this);
                 if (Constants.iContinueFlag ==1)
                 {
                     return;
@@ -648,7 +648,7 @@ namespace TiffSplitter
                 }
                 // This is posted only after the dialog is closed and all settings are in
                 // Constants. Observers can read the final choices from there to begin the split.
-                NSNotificationCenter.DefaultCenter.PostNotificationName(((NSString)"From SaveDlg"), this);
+                NSNotificationCenter.DefaultCenter.PostNotificationName("From SaveDlg", this);
             }
             catch (Exception e)
             {

@@ -2121,13 +2121,13 @@ namespace TiffSplitter
                                         });
                                         try
                                         {
-                                            ProgressValue = (double)((double)100 / TotCountList[i]);
+                                            ProgressValue = (double)100 / TotCountList[i];
                                         }
                                         catch(System.Exception ex)
                                         {
                                             string error = string.Format("{0} exception caught", ex);
                                             Log.WriteErrorLog(" " + error + " in VC.Thread07");
-                                            ProgressValue = (double)((double)100);
+                                            ProgressValue = 100;
                                         }
                                     }
                                 }
@@ -2511,13 +2511,13 @@ namespace TiffSplitter
                                     // This is the progress share of one page, in percent. For
                                     // example, 4 pages gives 25 per page. In double arithmetic a
                                     // zero count yields infinity rather than an exception.
-                                    ProgressValue = (double)((double)100 / TotCountList[i]);
+                                    ProgressValue = (double)100 / TotCountList[i];
                                 }
                                 catch (System.Exception ex)
                                 {
                                     string error = string.Format("{0} exception caught", ex);
                                     Log.WriteErrorLog(" " + error + " in VC.Thread20");
-                                    ProgressValue = (double)((double)100);
+                                    ProgressValue = 100;
                                 }
                                 string sCnt = cnt.ToString();
                                 int z = 1;
