@@ -588,7 +588,6 @@ namespace TiffSplitter
                     // A trailing slash is removed before the last folder name is taken. For
                     // example, "/u/in/" gives newFolder "in" and prevFolder "/u".
                     int rootIndex = dstDir.LastIndexOf("/");
-                    iLen = dstDir.Length;
                     if (rootIndex == iLen - 1)
                     {
                         dstDir = dstDir.Remove(rootIndex, 1);
@@ -703,7 +702,6 @@ namespace TiffSplitter
                             else
                             {
                                 prevSubDirNode = objRoot;
-                                int iCnt = 0;
                                 String subDirFP = srcDir;
                                 string strFileName = new System.IO.FileInfo(file).Name;
                                 // If no folder matched, the chain is built from the source root,
@@ -737,12 +735,9 @@ namespace TiffSplitter
                                         prevSubDirNode.NodeList.Add(currentSubDirNode);
                                     });
                                     prevSubDirNode = currentSubDirNode;
-                                    iCnt++;
                                 }
                             }
-                            string strFile = file;
-                            int iLen1 = file.Length;
-                            strFile = srcDir;
+                            string strFile = srcDir;
                             int iIndex = srcDir.LastIndexOf("/");
                             if (iIndex == srcDir.Length - 1)
                             {
@@ -751,19 +746,16 @@ namespace TiffSplitter
                             }
                             if (iIndex != -1)
                             {
-                                int iLen2 = strFile.Length;
                                 prevFolder = strFile.Substring(iIndex + 1);
                             }
                             // newFolder becomes the file's folder path from the last occurrence of
                             // the source folder's name. For example, "/u/in/a/x.tiff" with source
                             // "in" gives "in/a".
                             iIndex = file.LastIndexOf("/");
-                            int iLen3 = file.Length;
                             if (iIndex != -1)
                             {
                                 newFolder = file.Substring(0, iIndex);
                                 iIndex = newFolder.LastIndexOf(prevFolder);
-                                int iLen4 = newFolder.Length;
                                 newFolder = newFolder.Substring(iIndex);
                             }
 
@@ -1097,7 +1089,6 @@ namespace TiffSplitter
                     Log.WriteErrorLog(" " + error + " in VC.DFIT01");
                 }
                 System.IO.FileInfo TabFileInfo1 = new System.IO.FileInfo(path);
-                long fiSize = TabFileInfo1.Length / 1024;
                 int cnt = 0;
                 string sCnt = "1";
                 // On macOS two characters are taken from position 5 of the OS version string. For
@@ -1274,7 +1265,6 @@ namespace TiffSplitter
                 foreach (string file in files)
                 {
                     System.IO.FileInfo TabFileInfo1 = new System.IO.FileInfo(file);
-                    long fiSize = TabFileInfo1.Length / 1024;
                     int cnt = 0;
                     string sCnt = "1";
                     int refint = System.OperatingSystem.IsMacOS() ? int.Parse(System.Environment.OSVersion.ToString().Substring(5, 2)) : 18;
@@ -2013,7 +2003,6 @@ namespace TiffSplitter
                             break;
                         }
                         string strSplittedCountInfo = string.Empty;
-                        string strFileInfoInfo = string.Empty;
                         ProgressValue = 1;
                         iTotSplitCount = 0;
                         iFileCount = 0;
@@ -2519,7 +2508,6 @@ namespace TiffSplitter
                                     Log.WriteErrorLog(" " + error + " in VC.Thread20");
                                     ProgressValue = 100;
                                 }
-                                string sCnt = cnt.ToString();
                                 int z = 1;
                                 foreach (var magickImage in magickImageCollection)
                                 {
@@ -2846,12 +2834,10 @@ namespace TiffSplitter
                                                                 TotExportedCountList[i] = iTotSplitCount;
                                                             }
                                                             {
-                                                                string outputPath = newRoot;
-                                                                outputPath = newRoot + "/" + savingPath + "_" + z.ToString() + "." + strImageExt;
+                                                                string outputPath = newRoot + "/" + savingPath + "_" + z.ToString() + "." + strImageExt;
                                                                 outputImageCollection.Write(outputPath, format);
                                                                 {
-                                                                    string outputPath1 = newRoot;
-                                                                    outputPath1 = newRoot + "/" + savingPath + "_" + z.ToString() + ".mac";
+                                                                    string outputPath1 = newRoot + "/" + savingPath + "_" + z.ToString() + ".mac";
                                                                     System.IO.File.Move(outputPath, outputPath1);
                                                                 }
                                                             }
@@ -2907,8 +2893,7 @@ namespace TiffSplitter
                                                     System.IO.File.Delete(tFile1);
                                                 }
                                                 {
-                                                    string outputPath1 = newRoot;
-                                                    outputPath1 = newRoot + "/" + savingPath + "." + strImageExt;
+                                                    string outputPath1 = newRoot + "/" + savingPath + "." + strImageExt;
                                                     outputImageCollection1.Write(outputPath1, format);
                                                 }
                                             }
