@@ -116,16 +116,6 @@ namespace TiffSplitter
         public override void AwakeFromNib()
         {
             base.AwakeFromNib();
-
-            try
-            {
-                NSColor BlueColor = NSColor.Red;
-            }
-            catch (Exception e)
-            {
-                string strExceptionCaught = string.Format("{0} exception caught", e);
-                Log.WriteErrorLog(" " + strExceptionCaught + " in AFN01");
-            }
         }
         #region Public Methods
 
