@@ -6,7 +6,7 @@ namespace TiffSplitter
 {
     /// <summary>
     /// One item of the tree: the Desktop root, a folder (itemFlag 1) or a .tiff file (itemFlag 2).
-    /// State 2 is checked and 1 is not. NodeList and leaf are the same list of children.
+    /// State 2 is checked and 1 is not.
     /// </summary>
     public class Node : NSObject
     {
@@ -26,11 +26,6 @@ namespace TiffSplitter
             this.root = root;
             this.itemFlag = itemFlag;
             this.fileCount = fileCount;
-        }
-
-        public System.Collections.Generic.List<Node> leaf
-        {
-            get { return NodeList; }
         }
 
         public bool HasChildren

@@ -7,7 +7,7 @@ namespace TiffSplitter
 {
     /// <summary>
     /// The tree's data source: its one top item is the Desktop root, and each node's children come
-    /// from its leaf list.
+    /// from its NodeList.
     /// </summary>
     public class TreeDataSource : NSOutlineViewDataSource
     {
@@ -24,7 +24,7 @@ namespace TiffSplitter
             {
                 return 1;
             }
-            return ((Node)item).leaf.Count;
+            return ((Node)item).NodeList.Count;
         }
 
         public override NSObject GetChild(NSOutlineView outlineView, nint childIndex, NSObject item)
@@ -33,7 +33,7 @@ namespace TiffSplitter
             {
                 return rootNode;
             }
-            return ((Node)item).leaf[(int)childIndex];
+            return ((Node)item).NodeList[(int)childIndex];
         }
 
         public override bool ItemExpandable(NSOutlineView outlineView, NSObject item)
@@ -80,7 +80,7 @@ namespace TiffSplitter
         void SetState(Node node, int state)
         {
             node.State = state;
-            foreach (Node childNode in node.leaf)
+            foreach (Node childNode in node.NodeList)
             {
                 SetState(childNode, state);
             }

@@ -244,7 +244,7 @@ namespace TiffSplitter
                 this.TreeOutlineView.ExpandItem(nodeTree, false);
                 if (nodeTree.HasChildren)
                 {
-                    foreach (Node node in nodeTree.leaf)
+                    foreach (Node node in nodeTree.NodeList)
                     {
                         this.TreeOutlineView.ExpandItem(node, false);
                     }
@@ -915,7 +915,7 @@ namespace TiffSplitter
                 }
                 if (node.HasChildren)
                 {
-                    foreach (Node childNode in node.leaf)
+                    foreach (Node childNode in node.NodeList)
                     {
                         Node nodeNew1 = searchFolder(childNode, folder, ref found);
                         if (found == 1)
@@ -966,7 +966,7 @@ namespace TiffSplitter
                             RefreshTree();
                         });
                         AddSubDir(subdir, objSubDir, finalRoot);
-                        nn.leaf.Add(objSubDir);
+                        nn.NodeList.Add(objSubDir);
                     }
                 }
             }
@@ -1442,7 +1442,7 @@ namespace TiffSplitter
                 }
                 if (node.HasChildren)
                 {
-                    foreach (Node childNode in node.leaf)
+                    foreach (Node childNode in node.NodeList)
                     {
                         CheckForDeleteNodeSelection(childNode, ref bFlag);
                     }
@@ -1471,7 +1471,7 @@ namespace TiffSplitter
                             {
                                 removeList.Clear();
                             }
-                            foreach (var child in node.Parent.leaf)
+                            foreach (var child in node.Parent.NodeList)
                             {
                                 if (child.State == 2)
                                 {
@@ -1507,7 +1507,7 @@ namespace TiffSplitter
                 }
                 if (node.HasChildren)
                 {
-                    foreach (Node childNode in node.leaf)
+                    foreach (Node childNode in node.NodeList)
                     {
                         DeleteNodes(childNode);
                     }
@@ -1526,7 +1526,7 @@ namespace TiffSplitter
                 node.State = 1;
                 if (node.HasChildren)
                 {
-                    foreach (Node childNode in node.leaf)
+                    foreach (Node childNode in node.NodeList)
                     {
                         ResetNodes(childNode);
                     }
@@ -1789,7 +1789,7 @@ namespace TiffSplitter
                     }
                     return;
                 }
-                foreach (Node childNode in node.leaf)
+                foreach (Node childNode in node.NodeList)
                 {
                     GetSelectedItems(childNode);
                 }
