@@ -328,7 +328,7 @@ namespace AppKit
             string typed = "";
             foreach (char c in text)
             {
-                if (field.Formatter.IsPartialStringValid(typed + c, out string newString, out NSString error))
+                if (field.Formatter.IsPartialStringValid(typed + c, out string newString, out _))
                 {
                     typed += c;
                 }
@@ -337,7 +337,7 @@ namespace AppKit
                     typed = newString;
                 }
             }
-            field.StringValue = field.Formatter.GetObjectValue(out NSObject value, typed, out NSString error1) ? field.Formatter.StringFor(value) : typed;
+            field.StringValue = field.Formatter.GetObjectValue(out NSObject value, typed, out _) ? field.Formatter.StringFor(value) : typed;
         }
 
         static void Select(NSPopUpButton popUp, string title)
