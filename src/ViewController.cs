@@ -2336,12 +2336,12 @@ namespace TiffSplitter
                                 }
                             }
 
-                            // For page range
+                            // For every N pages
                             if (Constants.iPageSelectionType == 3)
                             {
-                                // strSplitPage is the group size for page-range mode and must
+                                // strSplitPage is the group size for every-N mode and must
                                 // parse as an integer.
-                                int iPageRange = int.Parse(Constants.strSplitPage);
+                                int iSplitPage = int.Parse(Constants.strSplitPage);
                                 // Pages for the current group are gathered in tmp1. Any leftover
                                 // tmp1 from an earlier run is wiped first, so its pages cannot
                                 // join the first group.
@@ -2375,11 +2375,11 @@ namespace TiffSplitter
                                         {
                                             System.IO.File.Move(srcPageImaage, dstPageImaage);
                                         }
-                                        // Every iPageRange pages, everything in tmp1 is merged
+                                        // Every iSplitPage pages, everything in tmp1 is merged
                                         // into one file named after the last page of the group.
                                         // For example, with range 3 and 9 pages, the outputs are
                                         // _3, _6 and _9.
-                                        if ((i11 % iPageRange) == 0)
+                                        if ((i11 % iSplitPage) == 0)
                                         {
                                             try
                                             {
@@ -2805,14 +2805,14 @@ namespace TiffSplitter
                                                         }
                                                     }
                                                 }
-                                                int iPageRange = int.Parse(Constants.strSplitPage);
-                                                // When a group of iPageRange pages is complete,
+                                                int iSplitPage = int.Parse(Constants.strSplitPage);
+                                                // When a group of iSplitPage pages is complete,
                                                 // every page file in the folder is merged and
                                                 // deleted. The result is renamed to .mac so the next
                                                 // group's scan of "*.<ext>" does not merge it again.
                                                 // Pages after the last full group stay as single
                                                 // files.
-                                                if ((z % iPageRange) == 0)
+                                                if ((z % iSplitPage) == 0)
                                                 {
                                                     try
                                                     {
