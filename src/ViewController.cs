@@ -1828,7 +1828,7 @@ namespace TiffSplitter
             }
         }
 
-        public bool FindPageRangeInList1(int iRange)
+        public bool FindPageInRangeList(int iRange)
         {
             try
             {
@@ -1866,7 +1866,7 @@ namespace TiffSplitter
             }
 
         }
-        public bool FindPageRangeInList2(int iRange)
+        public bool FindPageInSinglePageList(int iRange)
         {
             try
             {
@@ -2240,7 +2240,7 @@ namespace TiffSplitter
                                         // failing that, inside one of the "first/last" ranges.
                                         if (Constants.iListRange1.Count > 0)
                                         {
-                                            if (FindPageRangeInList2(iPage) == true)
+                                            if (FindPageInSinglePageList(iPage) == true)
                                             {
                                                 bval |= bvalFlag;
                                             }
@@ -2249,7 +2249,7 @@ namespace TiffSplitter
                                         {
                                             if (bval == false)
                                             {
-                                                if (FindPageRangeInList1(iPage) == true)
+                                                if (FindPageInRangeList(iPage) == true)
                                                 {
                                                     bval |= bvalFlag;
                                                 }
@@ -2622,7 +2622,7 @@ namespace TiffSplitter
                                             {
                                                 if (Constants.iListRange1.Count > 0)
                                                 {
-                                                    if (FindPageRangeInList2(z) == true)
+                                                    if (FindPageInSinglePageList(z) == true)
                                                     {
                                                         bval |= bvalFlag;
                                                     }
@@ -2631,7 +2631,7 @@ namespace TiffSplitter
                                                 {
                                                     if (bval != true)
                                                     {
-                                                        if (FindPageRangeInList1(z) == true)
+                                                        if (FindPageInRangeList(z) == true)
                                                         {
                                                             bval |= bvalFlag;
                                                         }

@@ -15,12 +15,12 @@ namespace TiffSplitter.Tests
             Constants.listRange.AddRange(new[] { "5/10", "x/3" });
             Constants.iListRange1.AddRange(new[] { 1, 3 });
 
-            Assert.True(controller.FindPageRangeInList1(5));
-            Assert.True(controller.FindPageRangeInList1(10));
-            Assert.False(controller.FindPageRangeInList1(4));
-            Assert.False(controller.FindPageRangeInList1(11));
-            Assert.True(controller.FindPageRangeInList2(3));
-            Assert.False(controller.FindPageRangeInList2(2));
+            Assert.True(controller.FindPageInRangeList(5));
+            Assert.True(controller.FindPageInRangeList(10));
+            Assert.False(controller.FindPageInRangeList(4));
+            Assert.False(controller.FindPageInRangeList(11));
+            Assert.True(controller.FindPageInSinglePageList(3));
+            Assert.False(controller.FindPageInSinglePageList(2));
         }
 
         [Fact]
