@@ -2006,11 +2006,11 @@ namespace TiffSplitter
                         ProgressValue = 1;
                         iTotSplitCount = 0;
                         iFileCount = 0;
-                        System.IO.FileInfo dest = new System.IO.FileInfo(file);
+                        System.IO.FileInfo srcFile = new System.IO.FileInfo(file);
                         // The last five characters are stripped as the ".tiff" extension. For
                         // example, "scan.tiff" becomes "scan". This base name prefixes every
                         // output page and names the output subfolder.
-                        string savingPath = dest.Name.Remove(dest.Name.Length - 5);
+                        string savingPath = srcFile.Name.Remove(srcFile.Name.Length - 5);
                         
                         // For updating data in grid when out of range. TIFF or PDF.
                         iFileCountForDispaly++;
